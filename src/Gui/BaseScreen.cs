@@ -220,6 +220,11 @@ namespace VelraVel.Common.Runtime.Gui
             _canvasGroup.blocksRaycasts = show;
         }
 
+        private void Reset()
+        {
+            InitializeSerializedFields();
+        }
+
         /// <summary>
         /// Fills only missing references, from components on this GameObject.
         /// </summary>

@@ -47,7 +47,7 @@ namespace VelraVel.Common.Runtime.Gui.Layouts
 
             // The running offset starts at the leading padding and moves by each child's size,
             // multiplied by the int value of _layoutDirection.
-            var axisSize = axis == LayoutAxis.Vertical ? padding.top : padding.left;
+            float axisSize = axis == LayoutAxis.Vertical ? padding.top : padding.left;
             var axisTransformProperty = axis == LayoutAxis.Vertical
                 ? DrivenTransformProperties.AnchoredPositionY
                 : DrivenTransformProperties.AnchoredPositionX;

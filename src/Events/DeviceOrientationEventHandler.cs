@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+
+namespace VelraVel.Common.Runtime.Events
+{
+    [Serializable]
+    public class DeviceOrientationEventHandler : UnityEvent<DeviceOrientation> { }
+}
