@@ -140,7 +140,7 @@ namespace VelraVel.Common.Runtime.Gui.Layouts
                 // _snappingSpeed makes the damping advance faster.
                 target = Mathf.SmoothDamp(_rectTransform.anchoredPosition[LayoutAxis], target, ref velocity,
                     _smoothTime, Mathf.Infinity, Time.unscaledDeltaTime * _snappingSpeed);
-                _scrollRect.velocity = new Vector2(velocity, _scrollRect.velocity.y);
+                _scrollRect.velocity = LayoutAxis == 0 ? new Vector2(velocity, _scrollRect.velocity.y) : new Vector2(_scrollRect.velocity.x, velocity);
             }
             else
             {
@@ -412,7 +412,7 @@ namespace VelraVel.Common.Runtime.Gui.Layouts
             for (var i = 0; i < _items.Length; i++)
             {
                 var item = _items[i];
-                item.RectTransform.SetInsetAndSizeFromParentEdge(RectTransform.Edge.Left, oldInsets[i],
+                item.RectTransform.SetInsetAndSizeFromParentEdge(LayoutAxis == 0 ? RectTransform.Edge.Left : RectTransform.Edge.Bottom, oldInsets[i],
                     oldSizes[i]);
             }
         }
