@@ -42,7 +42,10 @@ namespace VelraVel.Common.Runtime.Utils
                 }
 
                 if (attribute.AllowSetInstance)
+                {
                     _instance = value;
+                    IsInitialised = false;
+                }
                 else
                     Debug.LogErrorFormat(
                         "{0} is not allowed to set instance. Please set the AllowSetInstance flag to true to enable this feature.",

@@ -53,6 +53,7 @@ namespace VelraVel.Common.Runtime.Utils
                 if (singletonAttribute.AllowSetInstance)
                 {
                     _instance = value;
+                    IsInitialised = false;
                 }
                 else
                 {
