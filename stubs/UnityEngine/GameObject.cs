@@ -13,10 +13,6 @@ namespace UnityEngine
         internal bool _isAsset;
         internal bool _dontDestroyOnLoad;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;

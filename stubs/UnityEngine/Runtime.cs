@@ -9,24 +9,21 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
         public static float timeScale { get; set; } = 1f;
-        public static int frameCount => Engine.Frame;
 
         internal static void Advance(float deltaSeconds)
         {
             unscaledDeltaTime = deltaSeconds;
             deltaTime = deltaSeconds * timeScale;
             time += deltaTime;
-            unscaledTime += deltaSeconds;
             realtimeSinceStartup += deltaSeconds;
         }
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
+            time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
             timeScale = 1f;
         }
     }
