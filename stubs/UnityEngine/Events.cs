@@ -19,7 +19,6 @@ namespace UnityEngine.Events
         protected readonly List<TAction> _listeners = new List<TAction>();
 
         public void AddListener(TAction call) => _listeners.Add(call);
-        public void RemoveListener(TAction call) => _listeners.Remove(call);
         public void RemoveAllListeners() => _listeners.Clear();
     }
 

@@ -146,17 +146,7 @@ namespace UnityEngine.UI
             set => m_Viewport = value;
         }
 
-        public bool inertia
-        {
-            get => m_Inertia;
-            set => m_Inertia = value;
-        }
-
-        public float decelerationRate
-        {
-            get => m_DecelerationRate;
-            set => m_DecelerationRate = value;
-        }
+        public float decelerationRate => m_DecelerationRate;
 
         public Vector2 velocity
         {
