@@ -7,7 +7,10 @@ namespace FullSerializer
 {
     public class fsSerializer
     {
-        private readonly JsonSerializer _json = JsonSerializer.CreateDefault();
+        // Replace: a member the JSON names, a list too, ends equal to its JSON value, as in
+        // FullSerializer; members the JSON does not name keep their values.
+        private readonly JsonSerializer _json = JsonSerializer.CreateDefault(
+            new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
 
         public fsResult TrySerialize<T>(T instance, out fsData data)
         {

@@ -56,14 +56,17 @@ namespace VelraVel.Common.Runtime.Tests
         {
             public string Name;
             public int Level;
+            public List<string> Unlocked = new List<string> { "Tutorial" };
         }
 
         [Fact]
         public void J10_JsonData()
         {
-            var json = DataSerializer.Serialize(new Save { Name = "Ann", Level = 3 });
+            var json = DataSerializer.Serialize(new Save { Name = "Ann", Level = 3, Unlocked = { "Caves" } });
             var copy = DataSerializer.Deserialize<Save>(json);
             Assert.Equal(("Ann", 3), (copy.Name, copy.Level));
+            Assert.Equal(new[] { "Tutorial", "Caves" }, copy.Unlocked);
+            Assert.Equal(new[] { "Arena" }, DataSerializer.Deserialize<Save>("{\"Unlocked\":[\"Arena\"]}").Unlocked);
             var held = new Save { Name = "Bob" };
             DataSerializer.Deserialize("{\"Level\":7}", ref held);
             Assert.Equal(("Bob", 7), (held.Name, held.Level));

@@ -47,7 +47,7 @@ namespace VelraVel.Common.Runtime.Gui.Layouts
 
             // The running offset starts at the leading padding and moves by each child's size,
             // multiplied by the int value of _layoutDirection.
-            float axisSize = axis == LayoutAxis.Vertical ? padding.top : padding.left;
+            float axisSize = (axis == LayoutAxis.Vertical ? padding.top : padding.left) * (int) _layoutDirection;
             var axisTransformProperty = axis == LayoutAxis.Vertical
                 ? DrivenTransformProperties.AnchoredPositionY
                 : DrivenTransformProperties.AnchoredPositionX;
@@ -69,12 +69,26 @@ namespace VelraVel.Common.Runtime.Gui.Layouts
 
             axisSize += (axis == LayoutAxis.Vertical ? padding.bottom : padding.right) * (int) _layoutDirection;
             // Ratio of this rect's size to the accumulated extent. For example, a size of 100 and
-            // an accumulated -400 give 0.25.
-            var scaleFactor = rectTransform.rect.size[(int) axis] / -axisSize;
+            // an accumulated -400 (or 400 in the Positive direction) give 0.25.
+            var scaleFactor = rectTransform.rect.size[(int) axis] / (axisSize * (int) _layoutDirection);
 
-            var offsetMin = rectTransform.offsetMin;
-            offsetMin[(int) axis] = rectTransform.offsetMin[(int) axis] + rectTransform.rect.size[(int) axis] + axisSize;
-            rectTransform.offsetMin = offsetMin;
+            // The rect keeps the edge the children start from: its min edge in the Positive
+            // direction, its max edge in the Negative one.
+            if (_layoutDirection == LayoutDirection.Positive)
+            {
+                var offsetMax = rectTransform.offsetMax;
+                offsetMax[(int) axis] = rectTransform.offsetMax[(int) axis] - rectTransform.rect.size[(int) axis] + axisSize;
+                rectTransform.offsetMax = offsetMax;
+            }
+            else
+            {
+                var offsetMin = rectTransform.offsetMin;
+                offsetMin[(int) axis] = rectTransform.offsetMin[(int) axis] + rectTransform.rect.size[(int) axis] + axisSize;
+                rectTransform.offsetMin = offsetMin;
+            }
+
+            // The anchor at the kept edge stays where it is.
+            var keptAnchor = _layoutDirection == LayoutDirection.Positive ? 0f : 1f;
 
             foreach (var rectTransform in rectChildren)
             {
@@ -84,13 +98,13 @@ namespace VelraVel.Common.Runtime.Gui.Layouts
                 }
 
                 var anchorMin = rectTransform.anchorMin;
-                // Anchors are remapped as 1 - (1 - a) * scaleFactor, so an anchor of 1 stays at 1.
-                // With a factor of 0.25, an anchor of 0 becomes 0.75 and 0.5 becomes 0.875.
-                anchorMin[(int) axis] = 1f - (1f - rectTransform.anchorMin[(int) axis]) * scaleFactor;
+                // Anchors are remapped as k - (k - a) * scaleFactor, so an anchor of k stays at k.
+                // With k = 1 and a factor of 0.25, an anchor of 0 becomes 0.75 and 0.5 becomes 0.875.
+                anchorMin[(int) axis] = keptAnchor - (keptAnchor - rectTransform.anchorMin[(int) axis]) * scaleFactor;
                 rectTransform.anchorMin = anchorMin;
 
                 var anchorMax = rectTransform.anchorMax;
-                anchorMax[(int) axis] = 1f - (1f - rectTransform.anchorMax[(int) axis]) * scaleFactor;
+                anchorMax[(int) axis] = keptAnchor - (keptAnchor - rectTransform.anchorMax[(int) axis]) * scaleFactor;
                 rectTransform.anchorMax = anchorMax;
             }
         }
