@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using VelraVel.Common.Runtime.Gui.Data;
 using VelraVel.Common.Runtime.Gui.Layouts;
 using Xunit;
 
@@ -8,26 +9,33 @@ namespace VelraVel.Common.Runtime.Tests
 {
     public class MenuTests : World
     {
+        private static readonly float[] Lengths = { 120f, 60f, 90f, 120f };
         private ScrollingMenuLayout _layout;
         private ContentDrivenScrollRect _scrollRect;
         private ScrollingMenuItem[] _items;
+        private Transform _selection;
 
         /// <summary>
-        /// A canvas with a scroll rect, a selection area at the origin and four 120 x 80 items.
+        /// A canvas at scale 2 with a scroll rect, a selection area 30 below or left of its centre
+        /// and four items of the given lengths along the axis, 50 across it.
         /// </summary>
-        private void BuildMenu(Type layoutType)
+        private void BuildMenu(Type layoutType, LayoutDirection direction = LayoutDirection.Positive)
         {
             var canvas = Make("Canvas", null, typeof(Canvas));
+            canvas.GetComponent<Canvas>().scaleFactor = 2f;
             var view = Make("View", canvas.transform, typeof(RectTransform), typeof(ContentDrivenScrollRect));
             var viewport = Make("Viewport", view.transform, typeof(RectTransform));
             var content = Make("Content", viewport.transform, typeof(RectTransform));
+            var axis = layoutType == typeof(ScrollingMenuLayoutHorizontal) ? 0 : 1;
             _scrollRect = view.GetComponent<ContentDrivenScrollRect>();
             _scrollRect.content = (RectTransform)content.transform;
             _scrollRect.viewport = (RectTransform)viewport.transform;
             _items = Enumerable.Range(0, 4).Select(i =>
             {
                 var item = Make("Item " + i, content.transform, typeof(CanvasGroup), typeof(ScrollingMenuItem), typeof(ScrollingMenuScaleEffect));
-                ((RectTransform)item.transform).sizeDelta = new Vector2(120, 80);
+                var size = new Vector2(50, 50);
+                size[axis] = Lengths[i];
+                ((RectTransform)item.transform).sizeDelta = size;
                 var effect = item.GetComponent<ScrollingMenuScaleEffect>();
                 Host.SetField(effect, "_backgroundScale", 0.5f);
                 Host.SetField(effect, "_foregroundScale", 1.5f);
@@ -39,27 +47,50 @@ namespace VelraVel.Common.Runtime.Tests
                 return menuItem;
             }).ToArray();
             _layout = (ScrollingMenuLayout)content.AddComponent(layoutType);
+            Host.SetField(_layout, "_layoutDirection", direction);
             Host.SetField(_layout, "_scrollRect", _scrollRect);
-            Host.SetField(_layout, "_selectionArea", Make("Selection", canvas.transform, typeof(RectTransform)).transform);
+            var selection = (RectTransform)Make("Selection", canvas.transform, typeof(RectTransform)).transform;
+            var selectionPosition = Vector2.zero;
+            selectionPosition[axis] = -30f;
+            selection.anchoredPosition = selectionPosition;
+            _selection = selection;
+            Host.SetField(_layout, "_selectionArea", selection);
             Host.SetField(_layout, "_items", _items);
             canvas.SetActive(true);
             Host.Step();
         }
 
-        private float Along(ScrollingMenuItem item) => item.Position[_layout.LayoutAxis];
+        /// <summary>
+        /// World distance along the axis from the selection area's centre to the item's pivot.
+        /// </summary>
+        private float Along(ScrollingMenuItem item) => item.Position[_layout.LayoutAxis] - _selection.position[_layout.LayoutAxis];
+
+        public static TheoryData<Type, LayoutDirection> Menus => new TheoryData<Type, LayoutDirection>
+        {
+            { typeof(ScrollingMenuLayoutHorizontal), LayoutDirection.Positive },
+            { typeof(ScrollingMenuLayoutHorizontal), LayoutDirection.Negative },
+            { typeof(ScrollingMenuLayoutVertical), LayoutDirection.Positive },
+            { typeof(ScrollingMenuLayoutVertical), LayoutDirection.Negative },
+        };
 
         [Theory]
-        [InlineData(typeof(ScrollingMenuLayoutHorizontal), 120f)]
-        [InlineData(typeof(ScrollingMenuLayoutVertical), 80f)]
-        public void J18_ScrollingMenu_LaysOutSelectsAndSnaps(Type layoutType, float itemLength)
+        [MemberData(nameof(Menus))]
+        public void J18_ScrollingMenu_LaysOutSelectsAndSnaps(Type layoutType, LayoutDirection direction)
         {
-            BuildMenu(layoutType);
-            var across = 1 - _layout.LayoutAxis;
-            for (var i = 1; i < _items.Length; i++)
+            BuildMenu(layoutType, direction);
+            var axis = _layout.LayoutAxis;
+            Assert.Equal(0f, Along(_items[0]), 3);
+            var content = _layout.Content.rect;
+            Assert.True(content.size[axis] > 0f);
+            for (var i = 0; i < _items.Length; i++)
             {
-                Assert.Equal(itemLength, Along(_items[i]) - Along(_items[i - 1]), 3);
-                Assert.Equal(_items[0].Position[across], _items[i].Position[across], 3);
-                Assert.Equal(new Vector2(120, 80), _items[i].Rect.size);
+                // End to end at canvas scale 2, each item keeping its size, all within the content.
+                if (i > 0)
+                    Assert.Equal((Lengths[i - 1] + Lengths[i]) * (int)direction, Along(_items[i]) - Along(_items[i - 1]), 3);
+                Assert.Equal(_items[0].Position[1 - axis], _items[i].Position[1 - axis], 3);
+                Assert.Equal(Lengths[i], _items[i].Rect.size[axis]);
+                Assert.Equal(50f, _items[i].Rect.size[1 - axis]);
+                Assert.InRange(_items[i].transform.localPosition[axis], content.min[axis], content.max[axis]);
             }
 
             _layout.SelectItem(2);
@@ -76,28 +107,33 @@ namespace VelraVel.Common.Runtime.Tests
             Assert.Equal(Vector2.zero, _scrollRect.velocity);
         }
 
-        [Fact]
-        public void J18_ScrollingMenu_SnapsTheNearestItemAfterADrag()
+        [Theory]
+        [MemberData(nameof(Menus))]
+        public void J18_ScrollingMenu_SnapsTheNearestItemAfterADrag(Type layoutType, LayoutDirection direction)
         {
-            BuildMenu(typeof(ScrollingMenuLayoutHorizontal));
+            BuildMenu(layoutType, direction);
             _scrollRect.OnBeginDrag(Pointer());
             Assert.True(_scrollRect.IsDragging);
+            var delta = Vector2.zero;
+            delta[_layout.LayoutAxis] = -20f * (int)direction;
             for (var frame = 0; frame < 5; frame++)
             {
-                _scrollRect.OnDrag(Pointer(delta: new Vector2(-60, 0)));
-                Host.Step(0.02f);
+                _scrollRect.OnDrag(Pointer(delta: delta));
+                Host.Step(1f / 60f);
             }
 
             // While dragging, progress follows but nothing pulls the content.
-            var draggedTo = _layout.Content.anchoredPosition.x;
+            var draggedTo = _layout.Content.anchoredPosition;
             _scrollRect.OnEndDrag(Pointer());
             Assert.False(_scrollRect.IsDragging);
-            Host.Step(300, 0.02f);
+            Host.Step(300, 1f / 60f);
 
             var nearest = _items.OrderBy(item => Mathf.Abs(Along(item))).First();
+            Assert.NotEqual(_items[0], nearest);
             Assert.InRange(Along(nearest), -1f, 1f);
+            Assert.Equal(Vector2.zero, _scrollRect.velocity);
             Assert.True(nearest.GetComponent<CanvasGroup>().interactable);
-            Assert.NotEqual(draggedTo, _layout.Content.anchoredPosition.x);
+            Assert.NotEqual(draggedTo, _layout.Content.anchoredPosition);
         }
 
         [Fact]

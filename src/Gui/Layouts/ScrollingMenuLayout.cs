@@ -129,8 +129,8 @@ namespace VelraVel.Common.Runtime.Gui.Layouts
             // The world distance is divided by the canvas scale to get content anchored units. For
             // example, 120 at a scale of 2 moves the content by 60.
             var target = _rectTransform.anchoredPosition[LayoutAxis] + nextSelectedDistance / _canvasScaleFactor;
-            // Within 1 unit the snap counts as finished: the pending item is cleared and the
-            // content is set exactly on target.
+            // Within 1 unit the snap counts as finished: the pending item is cleared, the scroll
+            // rect stops and the content is set exactly on target.
             if (Mathf.Abs(nextSelectedDistance) > 1)
             {
                 // SmoothDamp starts from the scroll rect's current speed, so the snap continues
@@ -145,6 +145,7 @@ namespace VelraVel.Common.Runtime.Gui.Layouts
             else
             {
                 _nextSelectedItem = null;
+                _scrollRect.velocity = Vector2.zero;
             }
 
             UpdateAnchorPosition(target);
@@ -343,18 +344,18 @@ namespace VelraVel.Common.Runtime.Gui.Layouts
             {
                 var item = _items[i];
                 var itemSize = item.Rect.size[LayoutAxis];
-                // Offset of the pivot from the item's leading edge for the current direction. For
-                // example, a size of 100 with pivot 0.5 in the positive direction gives -50.
+                // Offset of the pivot from the item's edge on the side it starts from. For
+                // example, a size of 100 with pivot 0.5 in the negative direction gives -50.
                 var itemPivotOffset = itemSize *
                                       (item.RectTransform.pivot[LayoutAxis] -
-                                       (_layoutDirection == LayoutDirection.Negative ? 0f : 1f));
+                                       (_layoutDirection == LayoutDirection.Negative ? 1f : 0f));
                 // Cancels the anchor centre so positions count from the content's edge. For
                 // example, a content size of 400 with anchors at 0.5 gives -200.
                 var itemAnchorMinOffset = -_rectTransform.rect.size[LayoutAxis]
                     * (item.RectTransform.anchorMin[LayoutAxis] +
                        (item.RectTransform.anchorMax[LayoutAxis] - item.RectTransform.anchorMin[LayoutAxis]) / 2f);
-                // The pivot offset is removed once for the first item and once after the last, so
-                // both ends line up with the item edges.
+                // The pivot offset is removed once for the first item, so it starts from its edge,
+                // and once after the last, leaving the first-to-last pivot distance from the start.
                 if (i == 0)
                 {
                     currentAnchoredPosition -= itemPivotOffset;
@@ -369,11 +370,13 @@ namespace VelraVel.Common.Runtime.Gui.Layouts
                 if (adjustContentSize)
                 {
                     oldSizes[i] = itemSize;
-                    // Records each item's inset before the content is resized, so the item can be
-                    // put back in the same place afterwards.
-                    oldInsets[i] = _rectTransform.rect.size[LayoutAxis] * item.RectTransform.anchorMin[LayoutAxis]
+                    // Records each item's inset from the content edge that stays in place (the
+                    // max edge in the negative direction) before the content is resized, so the
+                    // item can be put back in the same place afterwards.
+                    oldInsets[i] = (_layoutDirection == LayoutDirection.Negative ? _rectTransform.rect.size[LayoutAxis] : 0f)
+                                   + (_rectTransform.rect.size[LayoutAxis] * item.RectTransform.anchorMin[LayoutAxis]
                                    + item.AnchoredPosition[LayoutAxis]
-                                   - itemPivotOffset;
+                                   - itemPivotOffset) * (int) _layoutDirection;
                 }
 
                 if (i != _items.Length - 1)
@@ -394,9 +397,9 @@ namespace VelraVel.Common.Runtime.Gui.Layouts
                                        _rectTransform.rect.size[LayoutAxis] * 0.5f;
 
 
-            // The negative direction extends the content through its max edge; the positive
+            // The positive direction extends the content through its max edge; the negative
             // direction extends it through its min edge.
-            if (_layoutDirection == LayoutDirection.Negative)
+            if (_layoutDirection == LayoutDirection.Positive)
             {
                 var offestMax = Vector2.zero;
                 offestMax[LayoutAxis] = currentAnchoredPosition - _rectTransform.rect.size[LayoutAxis];
@@ -409,10 +412,13 @@ namespace VelraVel.Common.Runtime.Gui.Layouts
                 _rectTransform.offsetMin = offsetMax;
             }
 
+            var keptEdge = _layoutDirection == LayoutDirection.Positive
+                ? (LayoutAxis == 0 ? RectTransform.Edge.Left : RectTransform.Edge.Bottom)
+                : (LayoutAxis == 0 ? RectTransform.Edge.Right : RectTransform.Edge.Top);
             for (var i = 0; i < _items.Length; i++)
             {
                 var item = _items[i];
-                item.RectTransform.SetInsetAndSizeFromParentEdge(LayoutAxis == 0 ? RectTransform.Edge.Left : RectTransform.Edge.Bottom, oldInsets[i],
+                item.RectTransform.SetInsetAndSizeFromParentEdge(keptEdge, oldInsets[i],
                     oldSizes[i]);
             }
         }
