@@ -133,6 +133,15 @@ namespace VelraVel.Common.Runtime.Gui
                 ShowWithOptions(true);
         }
 
+        /// <summary>
+        /// Deactivation stops a running transition's coroutine, so the transition no longer blocks
+        /// later Show and Hide calls.
+        /// </summary>
+        protected virtual void OnDisable()
+        {
+            IsTransitioning = false;
+        }
+
         protected virtual IEnumerator DoShowCoroutine(bool ignoreTimeScale = true)
         {
             yield return new WaitForEndOfFrame();

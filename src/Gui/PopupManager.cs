@@ -64,8 +64,8 @@ namespace VelraVel.Common.Runtime.Gui
                 for (int i = 0; i < _popupInstances[resourcePath].Count; i++)
                 {
                     // Reuse depends on IsShowing. Hide clears it at once, so an instance can be
-                    // reused while its hide animation still plays.
-                    if (_popupInstances[resourcePath][i].IsShowing)
+                    // reused while its hide animation still plays. A destroyed instance is skipped.
+                    if (_popupInstances[resourcePath][i] == null || _popupInstances[resourcePath][i].IsShowing)
                         continue;
 
                     popupVisuals = _popupInstances[resourcePath][i];
@@ -76,6 +76,9 @@ namespace VelraVel.Common.Runtime.Gui
                 {
                     // no hidden popup instance, instanciate another one
                     popupVisuals = InstanciatePopupVisuals(resourcePath);
+                    if (popupVisuals == null)
+                        return null;
+
                     // The pool only grows; instances leave it only when a scene load clears it.
                     _popupInstances[resourcePath].Add(popupVisuals);
                 }
@@ -84,6 +87,9 @@ namespace VelraVel.Common.Runtime.Gui
             {
                 // first time this popup instanciated
                 popupVisuals = InstanciatePopupVisuals(resourcePath);
+                if (popupVisuals == null)
+                    return null;
+
                 _popupInstances.Add(resourcePath, new List<PopupVisuals> { popupVisuals });
             }
 

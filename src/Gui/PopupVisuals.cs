@@ -26,6 +26,8 @@ namespace VelraVel.Common.Runtime.Gui
         [SerializeField] string _showAnimatorBool;
         [SerializeField] Animator _animator;
 
+        int _hideCount;
+
         public TextField TitleText { get { return _titleText; } }
         public TextField MessageText { get { return _messageText; } }
         /// <summary>
@@ -116,16 +118,23 @@ namespace VelraVel.Common.Runtime.Gui
         }
 
         /// <summary>
-        /// Shows now and hides after delay seconds of real time, unaffected by Time.timeScale.
+        /// Shows now and hides after delay seconds of real time, unaffected by Time.timeScale,
+        /// unless it was hidden in between.
         /// </summary>
         public void Show(float delay)
         {
             Show();
-            Run.Coroutine(new WaitForSecondsRealtime(delay), Hide);
+            var hideCount = _hideCount;
+            Run.Coroutine(new WaitForSecondsRealtime(delay), () =>
+            {
+                if (hideCount == _hideCount)
+                    Hide();
+            });
         }
 
         public void Hide()
         {
+            _hideCount++;
             IsShowing = false;
 
             if (_animator != null)

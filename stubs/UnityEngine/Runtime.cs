@@ -89,9 +89,16 @@ namespace UnityEngine
         FaceDown = 6
     }
 
+    public enum TouchPhase
+    {
+        Began = 0,
+        Stationary = 2
+    }
+
     public struct Touch
     {
         public Vector2 position { get; set; }
+        public TouchPhase phase { get; set; }
     }
 
     /// <summary>
@@ -121,16 +128,22 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Host: the touches held now, until set again.
+        /// Host: the touches held now, until set again; they begin in the next frame step and
+        /// are stationary after it.
         /// </summary>
         public static void SetTouches(params Vector2[] positions)
         {
             Touches.Clear();
             foreach (var position in positions)
-                Touches.Add(new Touch { position = position });
+                Touches.Add(new Touch { position = position, phase = TouchPhase.Began });
         }
 
-        internal static void EndFrame() => PressedThisFrame.Clear();
+        internal static void EndFrame()
+        {
+            PressedThisFrame.Clear();
+            for (var i = 0; i < Touches.Count; i++)
+                Touches[i] = new Touch { position = Touches[i].position, phase = TouchPhase.Stationary };
+        }
 
         internal static void Reset()
         {

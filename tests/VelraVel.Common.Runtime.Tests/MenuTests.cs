@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using VelraVel.Common.Runtime.Gui.Data;
 using VelraVel.Common.Runtime.Gui.Layouts;
@@ -112,18 +113,8 @@ namespace VelraVel.Common.Runtime.Tests
         public void J18_ScrollingMenu_SnapsTheNearestItemAfterADrag(Type layoutType, LayoutDirection direction)
         {
             BuildMenu(layoutType, direction);
-            _scrollRect.OnBeginDrag(Pointer());
-            Assert.True(_scrollRect.IsDragging);
-            var delta = Vector2.zero;
-            delta[_layout.LayoutAxis] = -20f * (int)direction;
-            for (var frame = 0; frame < 5; frame++)
-            {
-                _scrollRect.OnDrag(Pointer(delta: delta));
-                Host.Step(1f / 60f);
-            }
-
             // While dragging, progress follows but nothing pulls the content.
-            var draggedTo = _layout.Content.anchoredPosition;
+            var draggedTo = Drag(direction);
             _scrollRect.OnEndDrag(Pointer());
             Assert.False(_scrollRect.IsDragging);
             Host.Step(300, 1f / 60f);
@@ -134,6 +125,35 @@ namespace VelraVel.Common.Runtime.Tests
             Assert.Equal(Vector2.zero, _scrollRect.velocity);
             Assert.True(nearest.GetComponent<CanvasGroup>().interactable);
             Assert.NotEqual(draggedTo, _layout.Content.anchoredPosition);
+        }
+
+        [Fact]
+        public async Task J18_ScrollingMenu_SnapsAfterADragWhilePaused()
+        {
+            BuildMenu(typeof(ScrollingMenuLayoutHorizontal));
+            Time.timeScale = 0f;
+            Drag(LayoutDirection.Positive);
+            // The stop is predicted in unscaled time; paused time would never slow the replay.
+            await Task.Run(() => _scrollRect.OnEndDrag(Pointer())).WaitAsync(TimeSpan.FromSeconds(5));
+            Host.Step(300, 1f / 60f);
+            var nearest = _items.OrderBy(item => Mathf.Abs(Along(item))).First();
+            Assert.NotEqual(_items[0], nearest);
+            Assert.InRange(Along(nearest), -1f, 1f);
+        }
+
+        private Vector2 Drag(LayoutDirection direction)
+        {
+            _scrollRect.OnBeginDrag(Pointer());
+            Assert.True(_scrollRect.IsDragging);
+            var delta = Vector2.zero;
+            delta[_layout.LayoutAxis] = -20f * (int)direction;
+            for (var frame = 0; frame < 5; frame++)
+            {
+                _scrollRect.OnDrag(Pointer(delta: delta));
+                Host.Step(1f / 60f);
+            }
+
+            return _layout.Content.anchoredPosition;
         }
 
         [Fact]

@@ -99,6 +99,16 @@ namespace VelraVel.Common.Runtime.Tests
             var fresh = PopupManager.GetPopupInstance(null, Path);
             Assert.True(first == null);
             Assert.True(fresh != null);
+
+            // A pooled popup destroyed with its canvas is passed over, and the pool reuses again.
+            Object.Destroy(fresh.transform.parent.gameObject);
+            Host.Step();
+            var live = PopupManager.GetPopupInstance(null, Path);
+            Assert.True(live != null);
+            Assert.Same(live, PopupManager.GetPopupInstance(null, Path));
+            // A path with no popup prefab gives null, every time.
+            Assert.Null(PopupManager.GetPopupInstance(null, "Popups/Missing"));
+            Assert.Null(PopupManager.GetPopupInstance(null, "Popups/Missing"));
         }
 
         [Fact]

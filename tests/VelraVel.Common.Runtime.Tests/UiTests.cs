@@ -78,6 +78,11 @@ namespace VelraVel.Common.Runtime.Tests
             Host.Step();
             Assert.False(menu.IsShowing);
             Assert.Equal(0, group.alpha);
+
+            // The finger that opened the menu outside it is still held: no new press.
+            menu.Toggle();
+            Host.Step(2, 0.02f);
+            Assert.True(menu.IsShowing);
         }
 
         [Fact]
@@ -137,6 +142,14 @@ namespace VelraVel.Common.Runtime.Tests
             joystick.OnDrag(Pointer(new Vector2(200, 100)));
             Assert.Equal(0, joystick.GetComponent<CanvasGroup>().alpha);
             Assert.Equal(new Vector2(-0.6f, 0), Round(joystick.CurrentValue));
+
+            // Resized while disabled: the radius follows once it is enabled again.
+            joystick.Toggle(true);
+            joystick.enabled = false;
+            ((RectTransform)joystick.transform).sizeDelta = new Vector2(200, 300);
+            joystick.enabled = true;
+            joystick.OnPointerDown(Pointer(new Vector2(250, 100)));
+            Assert.Equal(new Vector2(0.5f, 0), Round(joystick.CurrentValue));
         }
 
         private static Vector2 Round(Vector2 value)

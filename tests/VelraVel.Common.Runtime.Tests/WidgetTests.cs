@@ -18,6 +18,7 @@ namespace VelraVel.Common.Runtime.Tests
             reference.fontSize = 20;
             var target = Make("Target", canvas.transform, typeof(MatchFontSize));
             Host.SetField(target.GetComponent<MatchFontSize>(), "_referenceText", reference);
+            Make("Unmatched", canvas.transform, typeof(MatchFontSize));
             canvas.SetActive(true);
 
             Host.Step();
@@ -25,6 +26,8 @@ namespace VelraVel.Common.Runtime.Tests
             reference.fontSize = 14;
             Host.Step();
             Assert.Equal(14, target.GetComponent<Text>().fontSize);
+            // A text with no reference is left alone.
+            Assert.Empty(Logs);
         }
 
         [Fact]

@@ -214,13 +214,13 @@ namespace VelraVel.Common.Runtime.Gui.Layouts
         }
 
         /// <summary>
-        /// Replays the scroll rect's deceleration at the current frame time until speed drops to 1
-        /// or below, to predict where inertia would stop. It then queues the selectable item
-        /// closest to that point.
+        /// Replays the scroll rect's deceleration at the current unscaled frame time, the time the
+        /// scroll rect itself decelerates by, until speed drops to 1 or below, to predict where
+        /// inertia would stop. It then queues the selectable item closest to that point.
         /// </summary>
         public override void UpdateAfterDrag()
         {
-            var deltaTime = Time.deltaTime;
+            var deltaTime = Time.unscaledDeltaTime;
             var decelarationRate = Mathf.Pow(_scrollRect.decelerationRate, deltaTime);
             var velocity = _scrollRect.velocity[LayoutAxis];
             var simulatedAddition = 0f;
@@ -317,7 +317,7 @@ namespace VelraVel.Common.Runtime.Gui.Layouts
         {
             _rectTransform.anchorMin = Vector2.zero;
             _rectTransform.anchorMax = Vector2.one;
-            _rectTransform.sizeDelta = Vector2.one;
+            _rectTransform.sizeDelta = Vector2.zero;
             _rectTransform.anchoredPosition = Vector2.zero;
             _rectTransform.localScale = Vector3.one;
             _rectTransform.pivot = new Vector2(0.5f, 0.5f);

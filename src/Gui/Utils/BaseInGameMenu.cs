@@ -30,8 +30,8 @@ namespace VelraVel.Common.Runtime.Gui.Utils
             }
 
             // Touch is checked first and returns after toggling, so the same frame's mouse check
-            // cannot toggle the panel back.
-            if (Input.touchCount > 0)
+            // cannot toggle the panel back. Only a touch that begins this frame counts, as a press.
+            if (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began)
             {
                 if (!IsValid(Input.GetTouch(0).position))
                 {

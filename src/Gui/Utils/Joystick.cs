@@ -91,18 +91,19 @@ namespace VelraVel.Common.Runtime.Gui.Utils
         {
             base.OnEnable();
             UpdateCachedReferences();
+            OnRectTransformDimensionsChange();
         }
 
         protected override void OnRectTransformDimensionsChange()
         {
             base.OnRectTransformDimensionsChange();
-            if (!IsActive())
+            if (!IsActive() || _handleContainerRectTransform == null)
             {
                 return;
             }
 
-            // The radius is half the container's smaller side, recomputed only when dimensions
-            // change while the joystick is active.
+            // The radius is half the container's smaller side, recomputed on enable and when
+            // dimensions change while the joystick is active.
             _radius = Mathf.Abs(Mathf.Min(_handleContainerRectTransform.rect.size.x,
                                   _handleContainerRectTransform.rect.size.y)
                               / 2f);

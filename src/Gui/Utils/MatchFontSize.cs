@@ -37,6 +37,11 @@ namespace VelraVel.Common.Runtime.Gui.Utils
 
         private void Update()
         {
+            if (_referenceText == null)
+            {
+                return;
+            }
+
             var rootCanvas = transform.root.GetComponent<Canvas>();
             // The best-fit size is divided by the root canvas scale and rounded up. For example,
             // 27 at scale 1.5 gives 18, and 28 gives 19.
