@@ -45,17 +45,17 @@ namespace VelraVel.Common.Runtime.Utils
             if (Application.isPlaying && _instance == null)
             {
                 // there's no custom attribute, then we just use the script name as path and append into resources directory
-                if (settings == null || ((ResourceSingletonAttribute) settings).SaveInScriptFolder)
+                if (settings == null || settings.SaveInScriptFolder)
                 {
                     // Loaded by type name from a Resources root; a miss leaves Instance null
                     // without an error.
                     _instance = Resources.Load<T>(typeof(T).Name);
                 }
-                else if (!string.IsNullOrEmpty(((ResourceSingletonAttribute) settings).SavePath))
+                else if (!string.IsNullOrEmpty(settings.SavePath))
                 {
                     // we get the SavePath of the folder while conditioning it and trim away the beginning Resources folder
                     var filePath = Regex.Replace(
-                        ((ResourceSingletonAttribute) settings).SavePath,
+                        settings.SavePath,
                         @"(\w+\/)+resources\/?", string.Empty, RegexOptions.IgnoreCase
                     );
 
