@@ -401,15 +401,15 @@ namespace VelraVel.Common.Runtime.Gui.Layouts
             // direction extends it through its min edge.
             if (_layoutDirection == LayoutDirection.Positive)
             {
-                var offestMax = Vector2.zero;
-                offestMax[LayoutAxis] = currentAnchoredPosition - _rectTransform.rect.size[LayoutAxis];
-                _rectTransform.offsetMax = offestMax;
+                var offsetMax = Vector2.zero;
+                offsetMax[LayoutAxis] = currentAnchoredPosition - _rectTransform.rect.size[LayoutAxis];
+                _rectTransform.offsetMax = offsetMax;
             }
             else
             {
-                var offsetMax = Vector2.zero;
-                offsetMax[LayoutAxis] = currentAnchoredPosition - _rectTransform.rect.size[LayoutAxis];
-                _rectTransform.offsetMin = offsetMax;
+                var offsetMin = Vector2.zero;
+                offsetMin[LayoutAxis] = currentAnchoredPosition - _rectTransform.rect.size[LayoutAxis];
+                _rectTransform.offsetMin = offsetMin;
             }
 
             var keptEdge = _layoutDirection == LayoutDirection.Positive
