@@ -23,7 +23,7 @@ namespace VelraVel.Common.Runtime.Utils
 
         public Collider Collider => _collider;
         public TriggerEventHandler OnTriggerEntered => _onTriggerEnter;
-        public TriggerEventHandler OnTriggerStayey => _onTriggerStay;
+        public TriggerEventHandler OnTriggerStayed => _onTriggerStay;
         public TriggerEventHandler OnTriggerExited => _onTriggerExit;
         public TriggerColliderStateEventHandler OnTriggerColliderStateChanged => _onTriggerColliderStateChanged;
         

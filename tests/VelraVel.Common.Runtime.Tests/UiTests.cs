@@ -20,7 +20,7 @@ namespace VelraVel.Common.Runtime.Tests
             ball.transform.position = new Vector3(5, 0, 0);
             var events = new List<string>();
             zone.OnTriggerEntered.AddListener((z, c) => events.Add("enter " + c.name));
-            zone.OnTriggerStayey.AddListener((z, c) => events.Add("stay " + c.name));
+            zone.OnTriggerStayed.AddListener((z, c) => events.Add("stay " + c.name));
             zone.OnTriggerExited.AddListener((z, c) => events.Add("exit " + c.name));
             zone.OnTriggerColliderStateChanged.AddListener((z, on) => events.Add(z.name + " " + on));
             zone.gameObject.SetActive(true);
